@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Chooses between the Russian and English button art.
+/// </summary>
+public enum Language
+{
+    ru,
+    en
+}
