@@ -20,6 +20,8 @@ namespace GameStart
 
         // What the buttons' click events call, as wired in the scene.
         public static readonly Dictionary<Button, Action> Clicks = new Dictionary<Button, Action>();
+        // Full-screen panels: they hide what the canvas draws before them.
+        public static readonly List<GameObject> Overlays = new List<GameObject>();
         public static GameObject Canvas, Raccoon, Background, Butterflies;
 
         public static void Register()
@@ -30,6 +32,7 @@ namespace GameStart
         private static void Build()
         {
             Clicks.Clear();
+            Overlays.Clear();
 
             var camera = Make("Main Camera", null, 0, 0);
             camera.tag = "MainCamera";
@@ -69,17 +72,6 @@ namespace GameStart
             settings.volOff = Art("VolumeOff");
             settings.volumeOnOff = Wire(Picture("Volume", gm.setAndInfo, -60, 0), gm, settings.Volume);
             Wire(Picture("Info", gm.setAndInfo, 60, 0), gm, gm.ShowTutorial);
-
-            gm.v_score = Label("Score", Canvas, 0, 880, "0");
-            gm.v_score.gameObject.SetActive(false);
-            gm.v_multipl = Picture("Multiplier", Canvas, 250, 880, false);
-            gm.v_multipl.AddComponent<Animator>();
-            gm.shakerImage = Picture("ShakerIcon", Canvas, -300, 880, false);
-            gm.shakerCounter = Label("Shakers", gm.shakerImage, 80, 0, "0");
-            gm.pauseSpr = Art("PauseIcon");
-            gm.resumeSpr = Art("ResumeIcon");
-            gm.pause = Wire(Picture("Pause", Canvas, 460, 880, false), gm, gm.Pause);
-            gm.pause.GetComponent<Image>().sprite = gm.pauseSpr;
 
             gm.pauseMenu = Picture("PausePanel", Canvas, 0, 155, false);
             gm.pauseCurrentScore = Label("PauseScore", gm.pauseMenu, 0, 100, "");
@@ -122,6 +114,19 @@ namespace GameStart
 
             gm.tutorial = Picture("Tutorial", Canvas, 0, 0, false);
             Wire(Picture("CloseTutorial", gm.tutorial, 0, -300), gm, gm.CloseTutorial);
+
+            // The counters are drawn above the full-screen panels: the shop shows the shakers.
+            gm.v_score = Label("Score", Canvas, 0, 880, "0");
+            gm.v_score.gameObject.SetActive(false);
+            gm.v_multipl = Picture("Multiplier", Canvas, 250, 880, false);
+            gm.v_multipl.AddComponent<Animator>();
+            gm.shakerImage = Picture("ShakerIcon", Canvas, -300, 880, false);
+            gm.shakerCounter = Label("Shakers", gm.shakerImage, 80, 0, "0");
+            gm.pauseSpr = Art("PauseIcon");
+            gm.resumeSpr = Art("ResumeIcon");
+            gm.pause = Wire(Picture("Pause", Canvas, 460, 880, false), gm, gm.Pause);
+            gm.pause.GetComponent<Image>().sprite = gm.pauseSpr;
+            Overlays.AddRange(new[] { gm.leaderBoardImage, gm.shop, gm.tutorial });
 
             gm.langItems = new[] { Lang(gm.buttonPlay), Lang(gm.buttonLeaderboard), Lang(gm.buttonSettings), Lang(gm.shopButton) };
         }

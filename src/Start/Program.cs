@@ -25,11 +25,11 @@ namespace GameStart
         {
             GameScene.Register();
             Host.Boot(GameScene.Name);
-            Host.Frame();
         }
 
         public static void Run(TextReader input, TextWriter output)
         {
+            Host.Frame();
             output.WriteLine(Screen());
             string line;
             while (!Host.quitting && (line = input.ReadLine()) != null)
@@ -85,11 +85,23 @@ namespace GameStart
             return null;
         }
 
-        // Shown: active and inside the canvas, not slid off it.
+        // Shown: active, inside the canvas, not slid off it, and not under a full-screen panel drawn later.
         public static bool Shown(GameObject go)
         {
             var p = go.transform.position;
-            return go.activeInHierarchy && Math.Abs(p.x) <= GameScene.CanvasHalfWidth && Math.Abs(p.y) <= GameScene.CanvasHalfHeight;
+            if (!go.activeInHierarchy || Math.Abs(p.x) > GameScene.CanvasHalfWidth || Math.Abs(p.y) > GameScene.CanvasHalfHeight) return false;
+            var top = go.transform;
+            while (top.parent != GameScene.Canvas.transform) top = top.parent;
+            foreach (var overlay in GameScene.Overlays)
+                if (overlay.activeInHierarchy && DrawOrder(overlay.transform) > DrawOrder(top)) return false;
+            return true;
+        }
+
+        private static int DrawOrder(Transform t)
+        {
+            var i = 0;
+            while (t.parent.GetChild(i) != t) i++;
+            return i;
         }
 
         public static string Screen()
