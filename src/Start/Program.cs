@@ -40,7 +40,7 @@ namespace GameStart
 
         public static string Execute(string line)
         {
-            var parts = line.Trim().Split(' ', 2);
+            var parts = line.TrimStart().TrimEnd('\r').Split(' ', 2);
             var argument = parts.Length > 1 ? parts[1] : "";
             switch (parts[0])
             {
