@@ -59,7 +59,10 @@ namespace UnityEngine
             SendAll("Update");
             Resume(c => c.wait == null && c.stamp < frames || c.wait is WaitForSeconds && time >= c.until);
             Input.Clear();
-            if (pendingScene != null) Load(pendingScene);
+            if (pendingScene == null) return;
+            // The new scene starts before the next frame's input, as the engine's loading frame does.
+            Load(pendingScene);
+            RunStarts();
         }
 
         private static void Load(string scene)
