@@ -17,6 +17,8 @@ namespace GameStart
 
         public static void Main()
         {
+            // The screen prints numbers the same way whatever the machine's language.
+            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
             Boot();
             Run(Console.In, Console.Out);
         }
