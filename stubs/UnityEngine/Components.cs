@@ -31,8 +31,6 @@ namespace UnityEngine
         // A trigger stays set: the stand-in has no states to consume it.
         public void SetTrigger(string name) { Parameters[name] = true; }
 
-        public float GetFloat(string name) => Parameters.TryGetValue(name, out var v) && v is float f ? f : 0;
-
         public bool GetBool(string name) => Parameters.TryGetValue(name, out var v) && v is bool b && b;
 
         public void StartPlayback() { }

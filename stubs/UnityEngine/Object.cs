@@ -60,8 +60,6 @@ namespace UnityEngine
             transform = Array.IndexOf(types, typeof(RectTransform)) >= 0 ? new RectTransform() : new Transform();
             Attach(transform);
             Host.objects.Add(this);
-            foreach (var t in types)
-                if (!typeof(Transform).IsAssignableFrom(t)) Attach((Component)Activator.CreateInstance(t));
         }
 
         internal Component Attach(Component c)
