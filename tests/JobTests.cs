@@ -72,7 +72,7 @@ namespace Game.Tests
         {
             Seed(("showTutorial", 1));
             NewStart(true);
-            var generator = UnityEngine.Host.Active<GeneratorOfPlatforms>()[0];
+            var generator = Host.Active<GeneratorOfPlatforms>()[0];
             generator.platforms = new[] { generator.platforms[1] };
             GameScene.Raccoon.SetActive(false);
             Do("wait 0.1", "click Play", "wait 10");
@@ -132,9 +132,9 @@ namespace Game.Tests
             Assert.Equal(1, GameManagerController.ShakerScore);
             Assert.Equal(1.5f, GameManagerController.Mult);
             Assert.Equal("Eat", Sound(gm));
-            Assert.Single(UnityEngine.Host.Active<Effect_To_Pool>());
+            Assert.Single(Host.Active<Effect_To_Pool>());
             Do("wait 0.35");
-            Assert.Empty(UnityEngine.Host.Active<Effect_To_Pool>());
+            Assert.Empty(Host.Active<Effect_To_Pool>());
         }
 
         [Fact]
@@ -247,7 +247,7 @@ namespace Game.Tests
             var camera = CameraController.instance;
             Do("click Pause", "wait 0.5", "click Restart", "wait 0.2");
             Assert.Same(camera, CameraController.instance);
-            Assert.Single(UnityEngine.Host.Active<CameraController>());
+            Assert.Single(Host.Active<CameraController>());
             Assert.Equal("Music", Sound(camera));
             Assert.False(Gm.logo.activeSelf);
             Assert.Equal(0, GameManagerController.speed);
@@ -377,7 +377,7 @@ namespace Game.Tests
             NewStart();
             var output = new StringWriter();
             Program.Run(new StringReader("click Exit\ntap\n"), output);
-            Assert.True(UnityEngine.Host.quitting);
+            Assert.True(Host.quitting);
             Assert.EndsWith("the game has quit", output.ToString().Trim());
             Assert.Single(output.ToString().Split("== ").Skip(1));
         }

@@ -57,7 +57,7 @@ namespace Game.Tests
             var list = new List<(string, object)>(prefs) { ("showTutorial", 1) };
             Seed(list.ToArray());
             var gm = NewStart(true);
-            var generator = UnityEngine.Host.Active<GeneratorOfPlatforms>()[0];
+            var generator = Host.Active<GeneratorOfPlatforms>()[0];
             generator.platforms = new[] { generator.platforms[0] };
             Do("wait 0.1", "click Play", "wait 0.5");
             Assert.True(GameManagerController.begin);
@@ -67,7 +67,7 @@ namespace Game.Tests
         public static List<GameObject> Platforms()
         {
             var found = new List<GameObject>();
-            foreach (var scroller in UnityEngine.Host.Active<PlatformScroller>()) found.Add(scroller.gameObject);
+            foreach (var scroller in Host.Active<PlatformScroller>()) found.Add(scroller.gameObject);
             found.Sort((a, b) => a.transform.position.x.CompareTo(b.transform.position.x));
             return found;
         }
