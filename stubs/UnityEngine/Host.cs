@@ -163,11 +163,15 @@ namespace UnityEngine
         {
             foreach (var go in objects.ToArray())
                 foreach (var m in Scripts(go))
-                    if (m.onEnabled && !m.started)
-                    {
-                        m.started = true;
-                        Send(m, "Start");
-                    }
+                    if (m.onEnabled) Start(m);
+        }
+
+        // Start comes before a script's first FixedUpdate or Update, also for one enabled mid-frame.
+        private static void Start(MonoBehaviour m)
+        {
+            if (m.started) return;
+            m.started = true;
+            Send(m, "Start");
         }
 
         private static void SendAll(string message)
@@ -176,11 +180,7 @@ namespace UnityEngine
                 foreach (var m in Scripts(go))
                     if (m.onEnabled && !m.destroyed)
                     {
-                        if (!m.started)
-                        {
-                            m.started = true;
-                            Send(m, "Start");
-                        }
+                        Start(m);
                         if (m.onEnabled) Send(m, message);
                     }
         }
