@@ -4,10 +4,12 @@ using UnityEngine;
 [AddComponentMenu("Pool/ObjectPooling")]
 public class ObjectPooling{
     private List<PoolObject> objects;
+    private PoolObject objectSample;
     private Transform objectsParent;
 
     public void Initialize(int count, PoolObject sample, Transform objects_parent){
         objects = new List<PoolObject>();
+        objectSample = sample;
         objectsParent = objects_parent;
 
         for (var i = 0; i < count; i++)
@@ -15,15 +17,14 @@ public class ObjectPooling{
     }
 
     /// <summary>
-    /// Returns the first free copy, else adds one cloned from objects[0], so the pool needs count
-    /// of at least one.
+    /// Returns the first free copy, else adds one cloned from the sample.
     /// </summary>
     public PoolObject GetObject(){
         for (var i = 0; i < objects.Count; i++)
             if (!objects[i].gameObject.activeInHierarchy)
                 return objects[i];
 
-        AddObject(objects[0], objectsParent);
+        AddObject(objectSample, objectsParent);
         return objects[objects.Count - 1];
     }
 

@@ -92,6 +92,12 @@ namespace Game.Tests
             var copies = Enumerable.Range(0, pool.childCount).Select(pool.GetChild).Where(t => t.name == "Block2_upg").ToList();
             Assert.True(copies.Count > 2);
             Assert.Contains(copies, t => !t.gameObject.activeSelf && t.position.x == 7);
+            // Out of copies, the pool grows from its prefab: the items on a live copy do not come along.
+            foreach (var copy in copies) if (!copy.gameObject.activeSelf) Put("Block2_upg", 20, -1.7f);
+            foreach (var platform in Platforms())
+                if (platform.GetComponentsInChildren<PoolObject>().Length == 1)
+                    Put("JunkFood", 0, 0).transform.SetParent(platform.GetComponent<PlatformScroller>().bonus.transform.GetChild(0));
+            Assert.Single(Put("Block2_upg", 20, -1.7f).GetComponentsInChildren<PoolObject>());
             var pieces = GameScene.Background.GetComponent<BackGround_Changer>().children.Select(t => t.position.x).OrderBy(x => x).ToList();
             Assert.Equal(13.25f, pieces[1] - pieces[0], 2);
             Assert.Equal(13.25f, pieces[2] - pieces[1], 2);
