@@ -141,8 +141,8 @@ public class ShopController : MonoBehaviour {
             confirm.gameObject.SetActive(true);
             confirm.gameObject.GetComponent<Button>().interactable = true;
         }
-        // Shows hat 0 regardless of currentHat, so the picture and price can differ from the hat
-        // the button refers to.
+        // Shows hat 0: CloseShop and LoadShop put currentHat back to 0, and hat 0 is always bought,
+        // so the put-on button above fits it.
         hatImage.sprite = hatItems[0].spr;
         price.text = hatItems[0].price.ToString();
     }
