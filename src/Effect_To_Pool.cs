@@ -24,10 +24,10 @@ public class Effect_To_Pool : MonoBehaviour
     {
         // OnEnable runs before Start on first activation, so _p may still be null when the
         // coroutine ends if Start has not run by then.
-        StartCoroutine(Ret_T_P());
+        StartCoroutine(ReturnToPool());
     }
 
-    IEnumerator Ret_T_P()
+    IEnumerator ReturnToPool()
     {
         yield return new WaitForSeconds(0.3f);
 

@@ -10,7 +10,7 @@ public static class PoolManager{
         public string name;
         public PoolObject prefab;
         public int count;
-        public ObjectPooling ferula;
+        public ObjectPooling pool;
     }
 
     public static PoolPart[] pools;
@@ -27,8 +27,8 @@ public static class PoolManager{
         // Entries without a prefab get no pool.
         for (var i = 0; i < pools.Length; i++)
             if (pools[i].prefab != null){
-                pools[i].ferula = new ObjectPooling();
-                pools[i].ferula.Initialize(pools[i].count, pools[i].prefab, objectsParent.transform);
+                pools[i].pool = new ObjectPooling();
+                pools[i].pool.Initialize(pools[i].count, pools[i].prefab, objectsParent.transform);
             }
     }
 
@@ -39,7 +39,7 @@ public static class PoolManager{
         if (pools != null)
             for (var i = 0; i < pools.Length; i++)
                 if (string.Compare(pools[i].name, name) == 0){
-                    obj = pools[i].ferula.GetObject().gameObject;
+                    obj = pools[i].pool.GetObject().gameObject;
                     // Positioned before activation, so OnEnable sees the final position.
                     obj.transform.position = position;
                     obj.SetActive(true);
