@@ -549,7 +549,7 @@ public class GameManagerController : MonoBehaviour
     public void ConfirmName()
     {
         // Blank or whitespace-only names are ignored and the name board stays open.
-        if (!string.IsNullOrEmpty(InputText.text.ToString()) && InputText.text.ToString().Trim() /* Обрезает пробелы спереди или позади текста. Сами пробелы в тексте не обрезает*/ != string.Empty)
+        if (!string.IsNullOrEmpty(InputText.text) && InputText.text.Trim() /* Обрезает пробелы спереди или позади текста. Сами пробелы в тексте не обрезает*/ != string.Empty)
         {
             AddArray(score, InputText.text.ToUpper());
             SavePrefs();
@@ -569,8 +569,7 @@ public class GameManagerController : MonoBehaviour
         // Names are cut to 10 characters when typed; ConfirmName then stores them in upper case.
         if (InputText.text.Length > 10 /* ограничение до 10 символов при вводе имени */)
         {
-            string tempString /* Строка */ = InputText.text.Substring(0, 10);
-            InputText.text = tempString;
+            InputText.text = InputText.text.Substring(0, 10);
         }
     }
 

@@ -18,8 +18,7 @@ public class GeneratorOfPlatforms : MonoBehaviour {
     private void Start() {
         GameManagerController.speed = 0f;
         
-        var i = platforms[Random.Range(0, platforms.Length)].name;
-        _prevObj = PoolManager.GetObject(i, transform.position);
+        _prevObj = PoolManager.GetObject(platforms[Random.Range(0, platforms.Length)].name, transform.position);
     }
 
     private void Update() {
